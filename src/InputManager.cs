@@ -38,7 +38,7 @@ public class InputManager : MonoBehaviour
             float fadeur = MidiJack.MidiMaster.GetKnob(channel, 10, 0);      //1 pour enclenché, 0 pour off
             fader = fadeur > 0 ? true : false;
 
-            if (MidiJack.MidiMaster.GetKeyDown(channel, 2)) { tapped = true; }
+            if (MidiJack.MidiMaster.GetKeyDown(channel, 2)) { tapped = true; StartCoroutine(tapCooldownStart()); }
             int k = -1;
 
 
