@@ -100,6 +100,7 @@ public class ExperienceC : Experience
             else { spawner.spawnExperience(6.6f, 6); }
             Destroy(fioles[fioleActuelle].gameObject);
             Destroy(this.gameObject);
+            return true;
         }
 
         // Releasing the key also ends the task, even when the vial still holds liquid.

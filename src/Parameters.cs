@@ -105,11 +105,12 @@ public class Parameters : MonoBehaviour
     /// </summary>
     public void changeSceneEndGame(int note)
     {
-        if (!attente)
+        if (!attente && Instance == this)
         {
             if (gameEnded && note == 4)
             {
-                // Clears the singleton so the Parameters in the next scene can take over.
+                // Clears the singleton so the Parameters in the next scene can take over and a key
+                // still held in later steps loads nothing more.
                 Instance = null;
                 StartCoroutine(LoadScene(0));
             }
