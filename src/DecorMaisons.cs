@@ -11,26 +11,26 @@ public class DecorMaisons : MonoBehaviour
     public void MaisonFinCyan()
     {
         Debug.Log("FinMaisonCyan");
-        base.gameObject.transform.GetChild(0).gameObject.SetActive(true);
+        gameObject.transform.GetChild(0).gameObject.SetActive(true);
     }
 
     public void MaisonFinMagenta()
     {
         Debug.Log("FinMaisonMagenta");
-        base.gameObject.transform.GetChild(2).gameObject.SetActive(true);
+        gameObject.transform.GetChild(2).gameObject.SetActive(true);
 
     }
 
     public void MaisonFinjaune()
     {
         Debug.Log("FinMaisonJaune");
-        base.gameObject.transform.GetChild(1).gameObject.SetActive(true);
+        gameObject.transform.GetChild(1).gameObject.SetActive(true);
 
     }
 
     public void MaisonRuines()
     {
         Debug.Log("FinMaisonRuines");
-        base.gameObject.transform.GetChild(3).gameObject.SetActive(true);
+        gameObject.transform.GetChild(3).gameObject.SetActive(true);
     }
 }

@@ -25,7 +25,7 @@ public abstract class Experience : MonoBehaviour
     {
         // Every task removes itself once the round is over, so none is left on screen behind the
         // ending.
-        if (p.isEnded()) { Destroy(base.gameObject); }
+        if (p.isEnded()) { Destroy(gameObject); }
     }
 
     public void setSpawner(ExperienceSpawner s)

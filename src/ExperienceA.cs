@@ -17,7 +17,7 @@ public class ExperienceA : Experience
     /// </summary>
     private void Start()
     {
-        corde = base.gameObject.transform.GetChild(0).GetChild(0).gameObject;
+        corde = gameObject.transform.GetChild(0).GetChild(0).gameObject;
         startPoint = new Vector3(-6.22f, 4.76f, 0);
         endPoint = new Vector3(-6.22f, 0, 0);
     }
@@ -29,10 +29,10 @@ public class ExperienceA : Experience
     public override void setLeft(bool l)
         {
             left = l;
-            if (!left && base.gameObject.transform.localScale.x > 0)
+            if (!left && gameObject.transform.localScale.x > 0)
             {
-                base.gameObject.transform.localScale = new Vector3(-base.gameObject.transform.localScale.x, base.gameObject.transform.localScale.y
-                , base.gameObject.transform.localScale.z);
+                gameObject.transform.localScale = new Vector3(-gameObject.transform.localScale.x, gameObject.transform.localScale.y
+                , gameObject.transform.localScale.z);
             }
         }
 
@@ -49,11 +49,11 @@ public class ExperienceA : Experience
                 if (left && _picked) 
                 {
                 spawner.spawnExperience(-7.1f, 6);
-                Destroy(base.gameObject);
+                Destroy(gameObject);
                 } else if (!left && _picked) 
                 {
                 spawner.spawnExperience(7.1f, 6);
-                Destroy(base.gameObject);
+                Destroy(gameObject);
                 }
             }
             // Runs only while a key is held and the fader is off zero, so the rope and the flow

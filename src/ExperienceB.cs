@@ -16,19 +16,19 @@ public class ExperienceB : Experience
             if (left && _picked) 
             {
             spawner.spawnExperience(-7.1f, 6);
-            Destroy(base.gameObject);
+            Destroy(gameObject);
             } else if (!left && _picked) 
             {
             spawner.spawnExperience(7.1f, 6);
-            Destroy(base.gameObject);
+            Destroy(gameObject);
             }
         }
         // Turning past 0.3 tints the sprite and drains the amount by one fixed step per call.
         if(rotate > 0.3)
         {
-            base.gameObject.GetComponent<SpriteRenderer>().color = Color.blue;
+            gameObject.GetComponent<SpriteRenderer>().color = Color.blue;
             quantite -= Time.fixedDeltaTime;
-        } else { base.gameObject.GetComponent<SpriteRenderer>().color = Color.white; }
+        } else { gameObject.GetComponent<SpriteRenderer>().color = Color.white; }
         return true;
 }
 

@@ -77,7 +77,7 @@ public class ExperienceC : Experience
                     if (i != fioleActuelle) { Destroy(fioles[i].gameObject.transform.parent.gameObject); }
                 }
 
-                base.gameObject.GetComponent<SpriteRenderer>().enabled = false;
+                gameObject.GetComponent<SpriteRenderer>().enabled = false;
             }
         }
 
