@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using MidiJack;
 using UnityEngine;
 using UnityEngine.Playables;
@@ -79,10 +78,10 @@ public class Parameters : MonoBehaviour
             // range a Color uses.
             solutionSprite.color = new Color(solutionColorResult.x / 30, solutionColorResult.y / 30, solutionColorResult.z / 30);
             // Fades every channel by 0.008 per physics step and never below 0.
-            float aaa = 0.008f;
-            solutionColorResult.x = Mathf.Max(solutionColorResult.x - aaa, 0);
-            solutionColorResult.y = Mathf.Max(solutionColorResult.y - aaa, 0);
-            solutionColorResult.z = Mathf.Max(solutionColorResult.z - aaa, 0);
+            float fadeStep = 0.008f;
+            solutionColorResult.x = Mathf.Max(solutionColorResult.x - fadeStep, 0);
+            solutionColorResult.y = Mathf.Max(solutionColorResult.y - fadeStep, 0);
+            solutionColorResult.z = Mathf.Max(solutionColorResult.z - fadeStep, 0);
             // The end check runs every step after the fall in life, so this step can already end
             // the round.
             DetectEndGame();
@@ -167,13 +166,13 @@ public class Parameters : MonoBehaviour
     {
         // Sums channel pairs into yellow from red and green, magenta from red and blue, and cyan
         // from blue and green.
-        Vector3 solutionVector2 = new Vector3(solutionColorResult.x + solutionColorResult.y, solutionColorResult.x + solutionColorResult.z, solutionColorResult.z + solutionColorResult.y);
+        Vector3 houseMixes = new Vector3(solutionColorResult.x + solutionColorResult.y, solutionColorResult.x + solutionColorResult.z, solutionColorResult.z + solutionColorResult.y);
 
-        if (solutionVector2.x > solutionVector2.y && solutionVector2.x > solutionVector2.z)
+        if (houseMixes.x > houseMixes.y && houseMixes.x > houseMixes.z)
         {
             // The leading mix must beat the next one by more than seuil; a tie or a close result
             // gives the ruins.
-            if (Mathf.Abs(solutionVector2.x - Mathf.Max(solutionVector2.y, solutionVector2.z)) > seuil)
+            if (Mathf.Abs(houseMixes.x - Mathf.Max(houseMixes.y, houseMixes.z)) > seuil)
             {
                 d.MaisonFinjaune();
             }
@@ -182,9 +181,9 @@ public class Parameters : MonoBehaviour
                 d.MaisonRuines();
             }
         }
-        else if (solutionVector2.y > solutionVector2.x && solutionVector2.y > solutionVector2.z)
+        else if (houseMixes.y > houseMixes.x && houseMixes.y > houseMixes.z)
         {
-            if (Mathf.Abs(solutionVector2.y - Mathf.Max(solutionVector2.x, solutionVector2.z)) > seuil)
+            if (Mathf.Abs(houseMixes.y - Mathf.Max(houseMixes.x, houseMixes.z)) > seuil)
             {
                 d.MaisonFinMagenta();
             }
@@ -193,9 +192,9 @@ public class Parameters : MonoBehaviour
                 d.MaisonRuines();
             }
         }
-        else if (solutionVector2.z > solutionVector2.y && solutionVector2.z > solutionVector2.x)
+        else if (houseMixes.z > houseMixes.y && houseMixes.z > houseMixes.x)
         {
-            if (Mathf.Abs(solutionVector2.z - Mathf.Max(solutionVector2.y, solutionVector2.x)) > seuil)
+            if (Mathf.Abs(houseMixes.z - Mathf.Max(houseMixes.y, houseMixes.x)) > seuil)
             {
                 d.MaisonFinCyan();
             }
